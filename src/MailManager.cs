@@ -21,6 +21,8 @@ public class MailManager : MonoBehaviour
         foreach(GameObject mail in typesOfMail)
         {
             mail.GetComponent<Mail>().ID = i;
+            // A new game starts with no rare letter, so a replay does not keep the last one's flag.
+            mail.GetComponent<Mail>().rareItem = false;
             i += 1;
         }
     }

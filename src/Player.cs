@@ -70,7 +70,7 @@ public class Player : MonoBehaviour
         seenHUD.fillAmount = seenTime / maxSeenTime;
 
         // Clamping at zero also hides the meter once it has drained.
-        if (seenTime < 0)
+        if (seenTime <= 0)
         {
             seenTime = 0f;
             seenHUD.enabled = false;
