@@ -68,7 +68,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Transform transform;
-        public Vector3 point;
         public float distance;
     }
 
@@ -155,7 +154,7 @@ namespace UnityEngine
                     far = Math.Min(far, Math.Max(t1, t2));
                 }
                 if (!inside && near <= far && (hitInfo.collider == null || near < hitInfo.distance))
-                    hitInfo = new RaycastHit { collider = box, transform = box.transform, distance = near, point = ray.origin + ray.direction * near };
+                    hitInfo = new RaycastHit { collider = box, transform = box.transform, distance = near };
             }
             return hitInfo.collider != null;
         }

@@ -15,7 +15,7 @@ namespace UnityEngine
         internal static bool loaded, building;
         /// <summary>0 between frames, 1 while a frame runs, 2 at its end.</summary>
         internal static int phase;
-        public static int frame { get; private set; }
+        internal static int frame;
 
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -51,7 +51,7 @@ namespace UnityEngine
         static void Each(string message, bool started = true)
         {
             foreach (Behaviour b in Behaviours(started))
-                if (b.isActiveAndEnabled && b.started == started)
+                if (b.isActiveAndEnabled)
                 {
                     b.started = true;
                     Send(b, message);
