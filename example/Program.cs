@@ -29,9 +29,11 @@ public static class Program
     public static string Play(string line)
     {
         List<string> words = line.ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
-        int frames = words.Count > 0 && int.TryParse(words[0], out int count) ? count : 1;
-        if (words.Count > 0 && char.IsDigit(words[0][0]))
+        int frames = 1;
+        if (words.Count > 0 && int.TryParse(words[0], out frames))
             words.RemoveAt(0);
+        else
+            frames = 1;
         string button = string.Join(" ", words);
         Town town = Town.Current;
         bool onMenu = town.Menu.mainUI.activeInHierarchy, onEnd = town.End.gameObject.activeInHierarchy;
