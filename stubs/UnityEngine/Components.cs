@@ -75,8 +75,6 @@ namespace UnityEngine
     {
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        static List<T> Live<T>() => Engine.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().ToList();
-
         static void Send(GameObject to, string message, object argument)
         {
             if (to && to.activeInHierarchy)
@@ -88,12 +86,12 @@ namespace UnityEngine
         /// touching.</summary>
         internal static void Step()
         {
-            foreach (Rigidbody body in Live<Rigidbody>())
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
                 body.Step(Time.deltaTime);
-            List<Collider> boxes = Live<Collider>();
+            Collider[] boxes = Object.FindObjectsOfType<Collider>();
             var now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < boxes.Count; i++)
-                for (int j = i + 1; j < boxes.Count; j++)
+            for (int i = 0; i < boxes.Length; i++)
+                for (int j = i + 1; j < boxes.Length; j++)
                 {
                     Collider a = boxes[i], b = boxes[j];
                     Vector3 pa = a.transform.position, pb = b.transform.position;
@@ -133,7 +131,7 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
-            foreach (Collider box in Live<Collider>().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
+            foreach (Collider box in Object.FindObjectsOfType<Collider>().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
             {
                 float near = 0, far = maxDistance;
                 bool inside = true;
