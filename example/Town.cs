@@ -105,13 +105,13 @@ public class Town
         town.SeenMeter = Picture("SeenMeter", canvas);
         town.StaminaBar = Picture("StaminaBar", canvas);
 
-        GameObject mainCamera = Make("Main Camera", new Vector3(0, 1.6f, 0));
-        mainCamera.tag = "MainCamera";
-        Camera camera = Add<Camera>(mainCamera);
-
+        // The player is made before the camera, so that it moves before the camera follows it.
         town.Player = Make("Player", new Vector3(0, 1, 0));
         town.Player.tag = "Player";
         town.Player.layer = PlayerLayer;
+        GameObject mainCamera = Make("Main Camera", new Vector3(0, 1.6f, 0));
+        mainCamera.tag = "MainCamera";
+        Camera camera = Add<Camera>(mainCamera);
         Rigidbody body = Add<Rigidbody>(town.Player, ("mass", 10f));
         Add<Collider>(town.Player, ("size", new Vector3(1, 2, 1)));
         MovementController movement = Add<MovementController>(town.Player, ("MoveSpeed", 5f), ("SprintSpeed", 8f), ("rb", body),

@@ -30,8 +30,8 @@ public class CharacterInteractions : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        //If player clicks and isn't holding mail
-        if (Input.GetMouseButtonDown(0) && !holdingMail)
+        //If player clicks and isn't holding mail or a gift
+        if (Input.GetMouseButtonDown(0) && !holdingMail && !holdingGift)
         {
             //finds what the player is clicking on
             RaycastHit hit;
@@ -158,10 +158,9 @@ public class CharacterInteractions : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.tag == "Mailbox")
+        if (other.tag == "Mailbox" && other.gameObject == currentMailbox)
         {
-            // Leaving any mailbox trigger clears the current one, even when another one still
-            // overlaps.
+            // Only leaving the current mailbox's trigger clears it.
             currentMailbox.GetComponent<Mailbox>().mailboxUI.SetActive(false);
             canOpenMailbox = false;
             currentMailbox = null;

@@ -76,8 +76,9 @@ public class ColorChange : MonoBehaviour
                 break;
         }
 
-        // Channels run 0 to 255, so each component here ranges 0 to 127.5.
-        glowColor = new Color(r*.5f, g*.5f, b*.5f);
+        // Channels run 0 to 255 and are scaled to 0 to 1 at half strength, so each component here
+        // ranges 0 to 0.5.
+        glowColor = new Color(r*.5f/255, g*.5f/255, b*.5f/255);
         matColor.SetColor("_Color", glowColor);
         matColor.SetColor("_EmissionColor", glowColor);
         // The point light is optional; only the material is always updated.

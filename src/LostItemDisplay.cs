@@ -15,6 +15,7 @@ public class LostItemDisplay : MonoBehaviour
         GameObject displayItem = Instantiate(LevelManager.levelManager.mailToFind);
         displayItem.GetComponent<Rigidbody>().useGravity = false;
         displayItem.transform.SetParent(UI.transform, false);
+        displayItem.transform.position = displayPosition.position;
     }
 
     void Update()

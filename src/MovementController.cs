@@ -65,9 +65,9 @@ public class MovementController : MonoBehaviour
     }
 
     /// <summary>
-    /// Reads input and moves in FixedUpdate; Time.deltaTime here gives the fixed step.
+    /// Reads input and moves once a frame, so each frame's mouse movement turns the view once.
     /// </summary>
-    void FixedUpdate()
+    void Update()
     {
         float axisZ = Input.GetAxis("Vertical");
         float axisX = Input.GetAxis("Horizontal");

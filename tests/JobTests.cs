@@ -219,7 +219,11 @@ public class JobTests
         Assert.True(ParticleManager.particleManager.PoofParticle.GetComponent<ParticleSystem>().isPlaying);
         GameObject gift = Town.Get<GameObject>(hands, "clickedGift");
         Assert.Equal(letter.gift.name + "(Clone)", gift.name);
+        // Pressing the button to spin the gift picks up no letter that lies under the crosshair.
+        GameObject other = UnityEngine.Object.Instantiate(Town.MailPrefabs[0]);
+        other.transform.position = Town.Get<Vector3>(hands, "clickedMailOriginalPos");
         Game.Play("hold mouse 3 0");
+        Assert.Same(letter.gameObject, Town.Get<GameObject>(hands, "clickedMail"));
         Assert.NotEqual(0f, gift.GetComponent<Rigidbody>().angularVelocity.y);
         Game.Play("e");
         Assert.False(gift);
@@ -336,7 +340,7 @@ public class JobTests
     {
         Town town = Game.Load();
         Light light = UnityEngine.Object.FindObjectsOfType<ColorChange>()[0].pointLight;
-        string[] colours = { Colour(127.5f, 0, 0), Colour(127.5f, 127.5f, 0), Colour(0, 127.5f, 0), Colour(0, 127.5f, 127.5f), Colour(0, 0, 127.5f), Colour(127.5f, 0, 127.5f) };
+        string[] colours = { Colour(0.5f, 0, 0), Colour(0.5f, 0.5f, 0), Colour(0, 0.5f, 0), Colour(0, 0.5f, 0.5f), Colour(0, 0, 0.5f), Colour(0.5f, 0, 0.5f) };
         for (int i = 0; i < colours.Length; i++)
         {
             Game.Play(i == 0 ? "50 wait" : "51 wait");
@@ -351,9 +355,9 @@ public class JobTests
     {
         Town town = Game.Load(t => UnityEngine.Object.FindObjectsOfType<ColorChange>()[0].speed = 100);
         Game.Play("2 wait");
-        Assert.Equal(Colour(127.5f, 0, 0), town.LampGlow.GetColor("_Color").ToString());
+        Assert.Equal(Colour(0.5f, 0, 0), town.LampGlow.GetColor("_Color").ToString());
         Game.Play("3 wait");
-        Assert.Equal(Colour(127.5f, 127.5f, 0), town.LampGlow.GetColor("_Color").ToString());
+        Assert.Equal(Colour(0.5f, 0.5f, 0), town.LampGlow.GetColor("_Color").ToString());
     }
 
     [Fact]
