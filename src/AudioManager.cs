@@ -37,16 +37,15 @@ public class AudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Called when the player is seen. The names are swapped relative to the tracks: "Calm" turns
-    /// up Music2.
+    /// Called when the player is seen; turns up Music2.
     /// </summary>
-    public void ChangeTrackCalm()
+    public void ChangeTrackStress()
     {
         mixer.SetFloat("Music1Vol", -80f);
         mixer.SetFloat("Music2Vol", 0f);
     }
 
-    public void ChangeTrackStress()
+    public void ChangeTrackCalm()
     {
         mixer.SetFloat("Music2Vol", -80f);
         mixer.SetFloat("Music1Vol", 0f);

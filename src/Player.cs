@@ -25,7 +25,7 @@ public class Player : MonoBehaviour
         // the track back.
         if(seenTime == 0)
         {
-            AudioManager.audioManager.ChangeTrackStress();
+            AudioManager.audioManager.ChangeTrackCalm();
         }
 
         if (seenTime > 0)
@@ -47,7 +47,7 @@ public class Player : MonoBehaviour
     /// </summary>
     public void IncrementSeenTime()
     {
-        AudioManager.audioManager.ChangeTrackCalm();
+        AudioManager.audioManager.ChangeTrackStress();
         if (!seenHUD.enabled || !seenBG.enabled)
         {
             seenHUD.enabled = true;
